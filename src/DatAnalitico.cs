@@ -188,10 +188,59 @@ namespace CapaDatos
         }
 
         /// <summary>
-        /// These return true without touching the database.
+        /// Insertar writes its one row through InsertarBatch. Actualizar rewrites the 33 columns of
+        /// the row whose Id is ent.Id through sp_Analitico_Update and returns true only when the
+        /// procedure reports an affected row.
         /// </summary>
-        public bool Insertar(EntAnalitico ent) => true;
-        public bool Actualizar(EntAnalitico ent) => true;
+        public bool Insertar(EntAnalitico ent) => InsertarBatch(new List<EntAnalitico> { ent });
+        public bool Actualizar(EntAnalitico ent)
+        {
+            using (MySqlConnection con = ConexionSingleton.Instancia.ObtenerConexion())
+            {
+                using (MySqlCommand cmd = new MySqlCommand("sp_Analitico_Update", con))
+                {
+                    cmd.CommandType = CommandType.StoredProcedure;
+                    cmd.Parameters.AddWithValue("p_Id", (object)ent.Id);
+                    // Empty strings are stored as NULL, as InsertarBatch does.
+                    cmd.Parameters.AddWithValue("p_RFC", string.IsNullOrEmpty(ent.RFC) ? (object)DBNull.Value : ent.RFC);
+                    cmd.Parameters.AddWithValue("p_A_PAT", string.IsNullOrEmpty(ent.A_PAT) ? (object)DBNull.Value : ent.A_PAT);
+                    cmd.Parameters.AddWithValue("p_A_MAT", string.IsNullOrEmpty(ent.A_MAT) ? (object)DBNull.Value : ent.A_MAT);
+                    cmd.Parameters.AddWithValue("p_NOM", string.IsNullOrEmpty(ent.NOM) ? (object)DBNull.Value : ent.NOM);
+                    cmd.Parameters.AddWithValue("p_CURP", string.IsNullOrEmpty(ent.CURP) ? (object)DBNull.Value : ent.CURP);
+                    cmd.Parameters.AddWithValue("p_CVEPRE", string.IsNullOrEmpty(ent.CVEPRE) ? (object)DBNull.Value : ent.CVEPRE);
+                    cmd.Parameters.AddWithValue("p_DESDE", string.IsNullOrEmpty(ent.DESDE) ? (object)DBNull.Value : ent.DESDE);
+                    cmd.Parameters.AddWithValue("p_HASTA", string.IsNullOrEmpty(ent.HASTA) ? (object)DBNull.Value : ent.HASTA);
+                    cmd.Parameters.AddWithValue("p_ST", string.IsNullOrEmpty(ent.ST) ? (object)DBNull.Value : ent.ST);
+                    cmd.Parameters.AddWithValue("p_MOT", string.IsNullOrEmpty(ent.MOT) ? (object)DBNull.Value : ent.MOT);
+                    cmd.Parameters.AddWithValue("p_ING_SEP", string.IsNullOrEmpty(ent.ING_SEP) ? (object)DBNull.Value : ent.ING_SEP);
+                    cmd.Parameters.AddWithValue("p_ING_SUBUNI", string.IsNullOrEmpty(ent.ING_SUBUNI) ? (object)DBNull.Value : ent.ING_SUBUNI);
+                    cmd.Parameters.AddWithValue("p_FRI", string.IsNullOrEmpty(ent.FRI) ? (object)DBNull.Value : ent.FRI);
+                    cmd.Parameters.AddWithValue("p_NS", string.IsNullOrEmpty(ent.NS) ? (object)DBNull.Value : ent.NS);
+                    cmd.Parameters.AddWithValue("p_NP", string.IsNullOrEmpty(ent.NP) ? (object)DBNull.Value : ent.NP);
+                    cmd.Parameters.AddWithValue("p_CT", string.IsNullOrEmpty(ent.CT) ? (object)DBNull.Value : ent.CT);
+                    cmd.Parameters.AddWithValue("p_UD", string.IsNullOrEmpty(ent.UD) ? (object)DBNull.Value : ent.UD);
+                    cmd.Parameters.AddWithValue("p_MUN", string.IsNullOrEmpty(ent.MUN) ? (object)DBNull.Value : ent.MUN);
+                    cmd.Parameters.AddWithValue("p_GRAD_EST", string.IsNullOrEmpty(ent.GRAD_EST) ? (object)DBNull.Value : ent.GRAD_EST);
+                    cmd.Parameters.AddWithValue("p_NSS", string.IsNullOrEmpty(ent.NSS) ? (object)DBNull.Value : ent.NSS);
+                    cmd.Parameters.AddWithValue("p_DIRECCION", string.IsNullOrEmpty(ent.DIRECCION) ? (object)DBNull.Value : ent.DIRECCION);
+                    cmd.Parameters.AddWithValue("p_COLONIA", string.IsNullOrEmpty(ent.COLONIA) ? (object)DBNull.Value : ent.COLONIA);
+                    cmd.Parameters.AddWithValue("p_LOCALIDAD", string.IsNullOrEmpty(ent.LOCALIDAD) ? (object)DBNull.Value : ent.LOCALIDAD);
+                    cmd.Parameters.AddWithValue("p_DOMX", string.IsNullOrEmpty(ent.DOMX) ? (object)DBNull.Value : ent.DOMX);
+                    cmd.Parameters.AddWithValue("p_COD01", string.IsNullOrEmpty(ent.COD01) ? (object)DBNull.Value : ent.COD01);
+                    cmd.Parameters.AddWithValue("p_NEWFLD", string.IsNullOrEmpty(ent.NEWFLD) ? (object)DBNull.Value : ent.NEWFLD);
+                    cmd.Parameters.AddWithValue("p_COD02", string.IsNullOrEmpty(ent.COD02) ? (object)DBNull.Value : ent.COD02);
+                    cmd.Parameters.AddWithValue("p_NEWFLD1", string.IsNullOrEmpty(ent.NEWFLD1) ? (object)DBNull.Value : ent.NEWFLD1);
+                    cmd.Parameters.AddWithValue("p_COD03", string.IsNullOrEmpty(ent.COD03) ? (object)DBNull.Value : ent.COD03);
+                    cmd.Parameters.AddWithValue("p_FONE", string.IsNullOrEmpty(ent.FONE) ? (object)DBNull.Value : ent.FONE);
+                    cmd.Parameters.AddWithValue("p_ACT_PLZ", string.IsNullOrEmpty(ent.ACT_PLZ) ? (object)DBNull.Value : ent.ACT_PLZ);
+                    cmd.Parameters.AddWithValue("p_ACT_RFC", string.IsNullOrEmpty(ent.ACT_RFC) ? (object)DBNull.Value : ent.ACT_RFC);
+                    cmd.Parameters.AddWithValue("p_ANT_LIC", string.IsNullOrEmpty(ent.ANT_LIC) ? (object)DBNull.Value : ent.ANT_LIC);
+
+                    con.Open();
+                    return cmd.ExecuteNonQuery() > 0;
+                }
+            }
+        }
         /// <summary>
         /// Deletes through sp_Analitico_Delete and returns true only when the procedure reports at
         /// least one affected row.
