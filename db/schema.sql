@@ -202,3 +202,103 @@ END //
 
 DELIMITER ;
 
+CREATE TABLE IF NOT EXISTS Map (
+    Id INT AUTO_INCREMENT PRIMARY KEY,
+    Ramo VARCHAR(255) NULL,
+    ClaveUR VARCHAR(255) NULL,
+    CodigoCategoria VARCHAR(255) NULL,
+    Modelo VARCHAR(255) NULL,
+    Nivel VARCHAR(255) NULL,
+    CodigoPlaza VARCHAR(255) NULL,
+    ClaveCentroTrabajo VARCHAR(255) NULL,
+    ZonaEconomica VARCHAR(255) NULL,
+    Contratacion VARCHAR(255) NULL,
+    TipoPlaza VARCHAR(255) NULL,
+    Cantidad VARCHAR(255) NULL,
+    TipoTransaccion VARCHAR(255) NULL,
+    Estatus VARCHAR(255) NULL,
+    Fecha VARCHAR(255) NULL,
+    EfectoDesde VARCHAR(255) NULL
+);
+
+DELIMITER //
+
+-- Count and page share one filter: the columns joined by CONCAT_WS, so that a NULL column drops
+-- nothing; an empty p_search matches every row.
+CREATE OR REPLACE PROCEDURE sp_Map_Count(IN p_search VARCHAR(255), OUT p_total INT)
+BEGIN
+    SELECT COUNT(*) INTO p_total FROM Map
+    WHERE CONCAT_WS(' ', Ramo, ClaveUR, CodigoCategoria, Modelo, Nivel, CodigoPlaza, ClaveCentroTrabajo,
+        ZonaEconomica, Contratacion, TipoPlaza, Cantidad, TipoTransaccion, Estatus, Fecha,
+        EfectoDesde) LIKE CONCAT('%', p_search, '%');
+END //
+
+CREATE OR REPLACE PROCEDURE sp_Map_SelectAll(IN p_offset INT, IN p_limit INT, IN p_search VARCHAR(255))
+BEGIN
+    SELECT Id, Ramo, ClaveUR, CodigoCategoria, Modelo, Nivel, CodigoPlaza, ClaveCentroTrabajo,
+        ZonaEconomica, Contratacion, TipoPlaza, Cantidad, TipoTransaccion, Estatus, Fecha,
+        EfectoDesde
+    FROM Map
+    WHERE CONCAT_WS(' ', Ramo, ClaveUR, CodigoCategoria, Modelo, Nivel, CodigoPlaza, ClaveCentroTrabajo,
+        ZonaEconomica, Contratacion, TipoPlaza, Cantidad, TipoTransaccion, Estatus, Fecha,
+        EfectoDesde) LIKE CONCAT('%', p_search, '%')
+    ORDER BY Id
+    LIMIT p_limit OFFSET p_offset;
+END //
+
+DELIMITER ;
+
+CREATE TABLE IF NOT EXISTS Mdp (
+    Id INT AUTO_INCREMENT PRIMARY KEY,
+    Numero VARCHAR(255) NULL,
+    EntidadFederativa VARCHAR(255) NULL,
+    CURP VARCHAR(255) NULL,
+    RFC VARCHAR(255) NULL,
+    Nombre VARCHAR(255) NULL,
+    CodigoPostal VARCHAR(255) NULL,
+    ClavePlaza VARCHAR(255) NULL,
+    EstatusActualPlaza VARCHAR(255) NULL,
+    EstatusNombramiento VARCHAR(255) NULL,
+    Movimiento VARCHAR(255) NULL,
+    CodigoMovimiento VARCHAR(255) NULL,
+    AltaVigente VARCHAR(255) NULL,
+    Descripcion VARCHAR(255) NULL,
+    FechaInicial VARCHAR(255) NULL,
+    FechaFinal VARCHAR(255) NULL,
+    FechaBaja VARCHAR(255) NULL,
+    Regimen VARCHAR(255) NULL,
+    TicketMAI VARCHAR(255) NULL,
+    FolioRegistroExcepcion VARCHAR(255) NULL,
+    RegistroExtemporaneo VARCHAR(255) NULL,
+    FechaRegistro VARCHAR(255) NULL
+);
+
+DELIMITER //
+
+-- Count and page share one filter: the columns joined by CONCAT_WS, so that a NULL column drops
+-- nothing; an empty p_search matches every row.
+CREATE OR REPLACE PROCEDURE sp_Mdp_Count(IN p_search VARCHAR(255), OUT p_total INT)
+BEGIN
+    SELECT COUNT(*) INTO p_total FROM Mdp
+    WHERE CONCAT_WS(' ', Numero, EntidadFederativa, CURP, RFC, Nombre, CodigoPostal, ClavePlaza, EstatusActualPlaza,
+        EstatusNombramiento, Movimiento, CodigoMovimiento, AltaVigente, Descripcion, FechaInicial,
+        FechaFinal, FechaBaja, Regimen, TicketMAI, FolioRegistroExcepcion, RegistroExtemporaneo,
+        FechaRegistro) LIKE CONCAT('%', p_search, '%');
+END //
+
+CREATE OR REPLACE PROCEDURE sp_Mdp_SelectAll(IN p_offset INT, IN p_limit INT, IN p_search VARCHAR(255))
+BEGIN
+    SELECT Id, Numero, EntidadFederativa, CURP, RFC, Nombre, CodigoPostal, ClavePlaza, EstatusActualPlaza,
+        EstatusNombramiento, Movimiento, CodigoMovimiento, AltaVigente, Descripcion, FechaInicial,
+        FechaFinal, FechaBaja, Regimen, TicketMAI, FolioRegistroExcepcion, RegistroExtemporaneo,
+        FechaRegistro
+    FROM Mdp
+    WHERE CONCAT_WS(' ', Numero, EntidadFederativa, CURP, RFC, Nombre, CodigoPostal, ClavePlaza, EstatusActualPlaza,
+        EstatusNombramiento, Movimiento, CodigoMovimiento, AltaVigente, Descripcion, FechaInicial,
+        FechaFinal, FechaBaja, Regimen, TicketMAI, FolioRegistroExcepcion, RegistroExtemporaneo,
+        FechaRegistro) LIKE CONCAT('%', p_search, '%')
+    ORDER BY Id
+    LIMIT p_limit OFFSET p_offset;
+END //
+
+DELIMITER ;
