@@ -6,7 +6,7 @@ namespace CapaDatos.Tests
     {
         private readonly DatFiliaciones datos = new DatFiliaciones();
 
-        protected override void Vaciar() => Assert.True(new DatFiliaciones().VaciarDatos());
+        protected override void Vaciar() => Assert.True(datos.VaciarDatos());
         protected override bool InsertarBatch(List<Filiacion> lista) => datos.InsertarBulk(lista);
         protected override int ObtenerTotal(string search = "") => datos.ObtenerTotalFiliaciones(search);
         protected override List<Filiacion> ObtenerPaginados(int offset, int limit, string search = "") => datos.ObtenerFiliacionesPaginadas(offset, limit, search);
