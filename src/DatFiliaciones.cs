@@ -268,8 +268,9 @@ namespace CapaDatos
                 }
 
                 // offset is a row count, not a page number. For example, page 3 with 50 rows per
-                // page is offset 100, limit 50.
-                sql += " LIMIT @limit OFFSET @offset";
+                // page is offset 100, limit 50. Rows are sorted by Id so successive pages neither
+                // repeat nor skip a row.
+                sql += " ORDER BY Id LIMIT @limit OFFSET @offset";
 
                 using (var comando = new MySqlCommand(sql, conexion))
                 {
