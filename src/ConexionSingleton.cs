@@ -18,7 +18,7 @@ namespace CapaDatos
 
         public MySqlConnection ObtenerConexion()
         {
-            return new MySqlConnection(ConexionSingleton.CadenaConexion);
+            return new MySqlConnection(CadenaConexion);
         }
     }
 }

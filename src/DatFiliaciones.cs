@@ -40,7 +40,7 @@ namespace CapaDatos
         /// <summary>
         /// Inserta masivamente registros usando INSERT multi-row con parámetros.
         /// </summary>
-        public bool InsertarBulk(List<CapaEntidad.Filiacion> lista)
+        public bool InsertarBulk(List<Filiacion> lista)
         {
             bool respuesta = false;
 
@@ -245,9 +245,9 @@ namespace CapaDatos
         /// <summary>
         /// Gets a paginated list of filiaciones with optional search filter.
         /// </summary>
-        public List<CapaEntidad.Filiacion> ObtenerFiliacionesPaginadas(int offset, int limit, string search = "")
+        public List<Filiacion> ObtenerFiliacionesPaginadas(int offset, int limit, string search = "")
         {
-            List<CapaEntidad.Filiacion> respuesta = new List<CapaEntidad.Filiacion>();
+            List<Filiacion> respuesta = new List<Filiacion>();
 
             using (var conexion = ConexionSingleton.Instancia.ObtenerConexion())
             {
@@ -289,7 +289,7 @@ namespace CapaDatos
                             // Ordinals 0 to 32 follow the SELECT list above. Adding or moving a
                             // column there means shifting these indexes. NULL columns come back as
                             // "".
-                            var f = new CapaEntidad.Filiacion
+                            var f = new Filiacion
                             {
                                 RFC = reader.IsDBNull(0) ? "" : reader.GetString(0),
                                 A_PAT = reader.IsDBNull(1) ? "" : reader.GetString(1),
