@@ -104,7 +104,7 @@ namespace CapaDatos
                     cmd.CommandType = CommandType.StoredProcedure;
                     // A null search is sent as an empty string, so null and "" filter the same
                     // way.
-                    cmd.Parameters.AddWithValue("p_search", (object)search ?? "");
+                    cmd.Parameters.AddWithValue("p_search", search ?? "");
                     cmd.Parameters.Add(new MySqlParameter("p_total", MySqlDbType.Int32) { Direction = ParameterDirection.Output });
 
                     con.Open();
@@ -129,11 +129,11 @@ namespace CapaDatos
                 using (MySqlCommand cmd = new MySqlCommand("sp_Analitico_SelectAll", con))
                 {
                     cmd.CommandType = CommandType.StoredProcedure;
-                    cmd.Parameters.AddWithValue("p_offset", (object)offset);
-                    cmd.Parameters.AddWithValue("p_limit", (object)limit);
+                    cmd.Parameters.AddWithValue("p_offset", offset);
+                    cmd.Parameters.AddWithValue("p_limit", limit);
                     // A null search is sent as an empty string, matching ObtenerTotal so the count
                     // and the pages use the same filter.
-                    cmd.Parameters.AddWithValue("p_search", (object)search ?? "");
+                    cmd.Parameters.AddWithValue("p_search", search ?? "");
 
                     con.Open();
                     using (MySqlDataReader dr = cmd.ExecuteReader())
@@ -188,11 +188,13 @@ namespace CapaDatos
         }
 
         /// <summary>
-        /// Insertar writes its one row through InsertarBatch. Actualizar rewrites the 33 columns of
-        /// the row whose Id is ent.Id through sp_Analitico_Update and returns true only when the
-        /// procedure reports an affected row.
+        /// Writes its one row through InsertarBatch.
         /// </summary>
         public bool Insertar(EntAnalitico ent) => InsertarBatch(new List<EntAnalitico> { ent });
+        /// <summary>
+        /// Rewrites the 33 columns of the row whose Id is ent.Id through sp_Analitico_Update and
+        /// returns true only when the procedure reports an affected row.
+        /// </summary>
         public bool Actualizar(EntAnalitico ent)
         {
             using (MySqlConnection con = ConexionSingleton.Instancia.ObtenerConexion())
@@ -200,7 +202,7 @@ namespace CapaDatos
                 using (MySqlCommand cmd = new MySqlCommand("sp_Analitico_Update", con))
                 {
                     cmd.CommandType = CommandType.StoredProcedure;
-                    cmd.Parameters.AddWithValue("p_Id", (object)ent.Id);
+                    cmd.Parameters.AddWithValue("p_Id", ent.Id);
                     // Empty strings are stored as NULL, as InsertarBatch does.
                     cmd.Parameters.AddWithValue("p_RFC", string.IsNullOrEmpty(ent.RFC) ? (object)DBNull.Value : ent.RFC);
                     cmd.Parameters.AddWithValue("p_A_PAT", string.IsNullOrEmpty(ent.A_PAT) ? (object)DBNull.Value : ent.A_PAT);
@@ -252,7 +254,7 @@ namespace CapaDatos
                 using (MySqlCommand cmd = new MySqlCommand("sp_Analitico_Delete", con))
                 {
                     cmd.CommandType = CommandType.StoredProcedure;
-                    cmd.Parameters.AddWithValue("p_Id", (object)id);
+                    cmd.Parameters.AddWithValue("p_Id", id);
                     
                     con.Open();
                     // An ID that matches nothing gives zero affected rows and therefore false, not
